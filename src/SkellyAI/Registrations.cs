@@ -8,7 +8,6 @@ using UnityEngine;
 using HarmonyLib;
 using BepInEx.Configuration;
 using JetBrains.Annotations;
-using static Vikings_Summoner.SummonersPlugin;
 
 namespace Vikings_Summoner
 {

@@ -1,15 +1,4 @@
 using ItemManager;
-using BepInEx;
-using ServerSync;
-using BepInEx.Configuration;
-using HarmonyLib;
-using UnityEngine;
-using UnityEngine.SceneManagement;
-using UnityEngine.UI;
-using TMPro;
-using BepInEx.Bootstrap;
-using Steamworks;
-using Debug = UnityEngine.Debug;
 
 namespace Vikings_Summoner
 {

@@ -26,7 +26,7 @@ namespace Vikings_Summoner
                 if (string.IsNullOrEmpty(baseName))
                     return false;
 
-                if (!Mob_Registry.All.ContainsKey(baseName))
+                if (!SummonerRegistry.All.ContainsKey(baseName))
                     return false;
 
                 prefabs.Add(go);

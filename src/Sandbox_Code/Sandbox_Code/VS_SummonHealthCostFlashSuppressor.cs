@@ -52,7 +52,7 @@ namespace Vikings_Summoner
 
             ItemDrop.ItemData weapon = FI_AttackWeapon.GetValue(attack) as ItemDrop.ItemData;
             string prefab;
-            if (!VS_RuntimeLookup.TryGetDropPrefabName(weapon, out prefab))
+            if (!SummonerLookup.TryGetDropPrefabName(weapon, out prefab))
             {
                 return false;
             }
@@ -67,8 +67,8 @@ namespace Vikings_Summoner
                 return false;
             }
 
-            Mob_Registry.SummonDef def;
-            return Mob_Registry.TryGetByTotemPrefab(prefab, out def)
+            SummonerRegistry.SummonDef def;
+            return SummonerRegistry.TryGetByTotemPrefab(prefab, out def)
                 || prefab.StartsWith("RD_inv_staff", StringComparison.Ordinal)
                 || prefab.StartsWith("RD_totem_inv", StringComparison.Ordinal);
         }

@@ -6,12 +6,10 @@ internal static class Registrations_MobsPrefab
 {
     public static void RegisterMobsPrefab()
     {
-        Mob_Registry.Init();
-
-        foreach (var def in Mob_Registry.All.Values)
+        foreach (var def in SummonerRegistry.All.Values)
             RegisterSummon(def);
     }
-    private static void RegisterSummon(Mob_Registry.SummonDef def)
+    private static void RegisterSummon(SummonerRegistry.SummonDef def)
     {
         PrefabManager.RegisterPrefab("rd_armor", def.Prefab, "assets");
     }

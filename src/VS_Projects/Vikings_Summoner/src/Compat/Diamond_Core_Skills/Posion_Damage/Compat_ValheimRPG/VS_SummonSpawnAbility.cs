@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using HarmonyLib;
 
 namespace Vikings_Summoner;
-    internal static class VS_SummonSpawnAbility
+    internal static class SummonerSpawnAbility
     {
         private static void ShowInvalidProgressionMessage(Character owner)
         {
@@ -16,7 +16,7 @@ namespace Vikings_Summoner;
         internal static bool ShouldBlockSetup(SpawnAbility sa, Character owner)
         {
             if (owner == null) return false;
-            if (!VS_SpawnAbilityScope.TryGetSummonPrefabs(sa, out List<GameObject> summonPrefabs)) return false;
+            if (!SummonerSpawnAbilityScope.TryGetSummonPrefabs(sa, out List<GameObject> summonPrefabs)) return false;
             float blockingGateBloodMagic = ResolveRequiredBloodMagic(summonPrefabs);
             if (blockingGateBloodMagic < 0f)
             {
@@ -32,18 +32,18 @@ namespace Vikings_Summoner;
         }
         internal static bool TryMarkFromSetup(SpawnAbility sa)
         {
-            VS_SpawnAbilityScope.Unmark(sa);
-            if (!VS_SpawnAbilityScope.TryGetSummonPrefabs(sa, out _)) return false;
-            VS_SpawnAbilityScope.Mark(sa);
+            SummonerSpawnAbilityScope.Unmark(sa);
+            if (!SummonerSpawnAbilityScope.TryGetSummonPrefabs(sa, out _)) return false;
+            SummonerSpawnAbilityScope.Mark(sa);
             return true;
         }
         internal static bool TryBuildSpawnOverride(SpawnAbility sa, ref IEnumerator result)
         {
-            if (!VS_SpawnAbilityScope.IsMarked(sa)) return false;
-            if (!VS_SpawnAbilityScope.TryGetSummonPrefabs(sa, out List<GameObject> summonPrefabs))
+            if (!SummonerSpawnAbilityScope.IsMarked(sa)) return false;
+            if (!SummonerSpawnAbilityScope.TryGetSummonPrefabs(sa, out List<GameObject> summonPrefabs))
             {
-                VS_SpawnAbilityScope.Unmark(sa);
-                VS_SpawnAbilityContextStore.Clear(sa);
+                SummonerSpawnAbilityScope.Unmark(sa);
+                SummonerSpawnAbilityContext.Clear(sa);
                 result = AbortSpawn();
                 return true;
             }
@@ -53,8 +53,8 @@ namespace Vikings_Summoner;
 
         private static SpawnContext BuildContext(SpawnAbility sa, List<GameObject> prefabs)
         {
-            Character owner = VS_SpawnAbilityContextStore.GetOwner(sa);
-            ItemDrop.ItemData weapon = VS_SpawnAbilityContextStore.GetWeapon(sa);
+            Character owner = SummonerSpawnAbilityContext.GetOwner(sa);
+            ItemDrop.ItemData weapon = SummonerSpawnAbilityContext.GetWeapon(sa);
             Skills skills = owner ? owner.GetSkills() : null;
             float bloodMagic = skills != null ? skills.GetSkillLevel(Skills.SkillType.BloodMagic) : 0f;
             return new SpawnContext(sa, owner, weapon, skills, bloodMagic, prefabs);
@@ -84,9 +84,9 @@ namespace Vikings_Summoner;
         {
             internal readonly GameObject Prefab;
             internal readonly string Name;
-            internal readonly VS_SummonProgressionResult Progression;
+            internal readonly SummonerProgressionResult Progression;
 
-            internal ValidSummonPrefab(GameObject prefab, string name, VS_SummonProgressionResult progression)
+            internal ValidSummonPrefab(GameObject prefab, string name, SummonerProgressionResult progression)
             {
                 Prefab = prefab;
                 Name = name;
@@ -102,7 +102,7 @@ namespace Vikings_Summoner;
             {
                 string name = Utils.GetPrefabName(prefabs[i].name);
                 if (string.IsNullOrEmpty(name)) return -1f;
-                if (!VS_SummonProgression.TryGetGateFromConfig(name, out int gate)) return -1f;
+                if (!SummonerProgression.TryGetGateFromConfig(name, out int gate)) return -1f;
                 if (!hasGate || gate < minGate)
                 {
                     minGate = gate;
@@ -160,8 +160,8 @@ namespace Vikings_Summoner;
             }
             finally
             {
-                VS_SpawnAbilityScope.Unmark(ctx.Ability);
-                VS_SpawnAbilityContextStore.Clear(ctx.Ability);
+                SummonerSpawnAbilityScope.Unmark(ctx.Ability);
+                SummonerSpawnAbilityContext.Clear(ctx.Ability);
             }
         }
 
@@ -172,14 +172,14 @@ namespace Vikings_Summoner;
             if (!TryResolveSpawnPoint(ctx, index, spawnCount, out Vector3 targetPosition, out Vector3 spawnPoint))
                 yield break;
 
-            if (!TrySelectSummonPrefab(ctx.Prefabs, ctx.BloodMagic, out GameObject prefab, out string summonPrefab, out VS_SummonProgressionResult progression))
+            if (!TrySelectSummonPrefab(ctx.Prefabs, ctx.BloodMagic, out GameObject prefab, out string summonPrefab, out SummonerProgressionResult progression))
             {
                 ShowBloodMagicGateMessageIfPossible(ctx);
                 yield break;
             }
 
-            int finalMaxInstances = SE_SummonExtra.ApplyExtraMaxSummons(ctx.Owner, progression.MaxInstances);
-            float finalLifetime = Registrations_Mobs_Lifetime_UpgradeTotem
+            int finalMaxInstances = SummonerSummonExtra.ApplyExtraMaxSummons(ctx.Owner, progression.MaxInstances);
+            float finalLifetime = SummonerLifetimeUpgradeTotem
                 .GetFinalLifetimeSeconds(summonPrefab, ctx.Owner, ctx.Weapon);
 
             sa.m_preSpawnEffects.Create(spawnPoint, Quaternion.identity, null, 1f);
@@ -195,8 +195,8 @@ namespace Vikings_Summoner;
             ApplyRandomYRotation(sa, go);
             SetupSpawnedProjectile(sa, ctx.Owner, go, targetPosition);
             ApplyCopiedSkillFactor(sa, ctx.Skills, go);
-            ApplyProgression(go, new VS_SummonProgressionResult(progression.SummonLevel, finalMaxInstances));
-            VS_SummonState.Begin(go, ctx.Owner, summonPrefab, finalMaxInstances);
+            ApplyProgression(go, new SummonerProgressionResult(progression.SummonLevel, finalMaxInstances));
+            SummonerState.Begin(go, ctx.Owner, summonPrefab, finalMaxInstances);
             RegisterPlayerSummonStat(sa, ctx.Owner);
             ApplyWakeupAnimation(sa, go);
             ApplyAiState(sa, go);
@@ -268,7 +268,7 @@ namespace Vikings_Summoner;
             return true;
         }
 
-        private static bool TrySelectSummonPrefab(List<GameObject> summonPrefabs, float bloodMagic, out GameObject prefab, out string summonPrefab, out VS_SummonProgressionResult progression)
+        private static bool TrySelectSummonPrefab(List<GameObject> summonPrefabs, float bloodMagic, out GameObject prefab, out string summonPrefab, out SummonerProgressionResult progression)
         {
             prefab = null;
             summonPrefab = string.Empty;
@@ -284,7 +284,7 @@ namespace Vikings_Summoner;
 
                 string candidateSummonPrefab = Utils.GetPrefabName(candidatePrefab.name);
                 if (string.IsNullOrEmpty(candidateSummonPrefab)) continue;
-                if (!VS_SummonProgression.TryResolve(candidateSummonPrefab, bloodMagic, out VS_SummonProgressionResult candidateProgression)) continue;
+                if (!SummonerProgression.TryResolve(candidateSummonPrefab, bloodMagic, out SummonerProgressionResult candidateProgression)) continue;
 
                 validPrefabs.Add(new ValidSummonPrefab(candidatePrefab, candidateSummonPrefab, candidateProgression));
             }
@@ -306,7 +306,7 @@ namespace Vikings_Summoner;
 
         private static void ApplyLifetime(GameObject go, float finalLifetime)
         {
-            VS_SummonLifetime.Apply(go, finalLifetime);
+            SummonerLifetime.Apply(go, finalLifetime);
         }
 
         private static void ApplyRandomYRotation(SpawnAbility sa, GameObject go)
@@ -334,7 +334,7 @@ namespace Vikings_Summoner;
                 1f + skills.GetSkillLevel(sa.m_copySkill) * sa.m_copySkillToRandomFactor);
         }
 
-        private static void ApplyProgression(GameObject go, VS_SummonProgressionResult progression)
+        private static void ApplyProgression(GameObject go, SummonerProgressionResult progression)
         {
             if (go.GetComponent<Character>() is { } summonedCharacter)
                 summonedCharacter.SetLevel(progression.SummonLevel);
@@ -367,6 +367,12 @@ namespace Vikings_Summoner;
         private static void DestroySpawnAbilityObjectIfNeeded(SpawnAbility sa)
         {
             if (!sa.m_spawnOnAwake)
+                Object.Destroy(sa.gameObject);
+        }
+
+        internal static void DestroySpawnAbilityObject(SpawnAbility sa)
+        {
+            if (sa)
                 Object.Destroy(sa.gameObject);
         }
 

@@ -8,7 +8,7 @@ namespace Vikings_Summoner
     {
         private static bool Prefix(SpawnAbility __instance, ref IEnumerator __result)
         {
-            return !VS_SummonSpawnAbility.TryBuildSpawnOverride(__instance, ref __result);
+            return !SummonerSpawnAbility.TryBuildSpawnOverride(__instance, ref __result);
         }
     }
 }

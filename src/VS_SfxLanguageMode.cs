@@ -1,0 +1,7 @@
+namespace Vikings_Summoner;
+
+public enum VS_SfxLanguageMode
+{
+    English,
+    Portuguese_Brazilian
+}
