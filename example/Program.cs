@@ -39,7 +39,7 @@ while (!GameConsole.QuitRequested)
 {
     int steps = Math.Max(1, (int)MathF.Ceiling(Time.timeScale));
     for (int i = 0; i < steps; i++) GameHost.Step(frame / steps);
-    while (Time.time >= waitUntil && !GameConsole.QuitRequested && input.TryTake(out string line))
+    if (Time.time >= waitUntil && !GameConsole.QuitRequested && input.TryTake(out string line))
     {
         Console.WriteLine("> " + line);
         waitUntil = Time.time + GameConsole.Run(line);

@@ -141,7 +141,8 @@ namespace ItemManager
         }
 
         internal static GameObject FindPrefab(string name) =>
-            ZNetScene.instance ? ZNetScene.instance.GetPrefab(name) : ZnetOnlyPrefabs.Concat(ObjectDBPrefabs).FirstOrDefault(p => p.name == name);
+            ZNetScene.instance ? ZNetScene.instance.GetPrefab(name)
+                : ZnetOnlyPrefabs.Concat(ObjectDBPrefabs).Concat(BuildPiece.registeredPieces.Select(p => p.Prefab)).FirstOrDefault(p => p.name == name);
 
         internal static Piece.Requirement[] Requirements(ObjectDB db, RequiredResourceList craft, RequiredResourceList upgrade)
         {

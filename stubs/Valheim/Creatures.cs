@@ -25,6 +25,8 @@ public class BaseAI : MonoBehaviour
         m_character = GetComponent<Character>();
         m_nview = GetComponent<ZNetView>();
         m_patrolPoint = transform.position;
+        if (m_nview != null && m_nview.IsOwner() && m_nview.GetZDO().GetLong(ZDOVars.s_spawnTime) == 0L)
+            m_nview.GetZDO().Set(ZDOVars.s_spawnTime, ZNet.instance.GetTime().Ticks);
         InvokeRepeating(nameof(DoIdleSound), m_idleSoundInterval, m_idleSoundInterval);
     }
 

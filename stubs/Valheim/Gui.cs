@@ -87,8 +87,9 @@ public class Hud : MonoBehaviour
         foreach (StatusEffect effect in player.m_seman.GetStatusEffects())
         {
             Localization l = Localization.instance;
-            lines.Add($"{l.Localize(effect.m_name)} [icon {(effect.m_icon ? effect.m_icon.name : "none")}] " +
-                      $"{effect.GetIconText()} - {l.Localize(effect.GetTooltipString())}".TrimEnd());
+            string iconText = effect.GetIconText();
+            lines.Add($"{l.Localize(effect.m_name)} [icon {(effect.m_icon ? effect.m_icon.name : "none")}" +
+                      $"{(iconText.Length > 0 ? ", text " + iconText : string.Empty)}] - {l.Localize(effect.GetTooltipString())}");
         }
 
         return lines;
@@ -114,8 +115,7 @@ public class MessageHud : MonoBehaviour
 
     public void ShowMessage(MessageType type, string text, int amount = 0, Sprite icon = null)
     {
-        string screen = Session.Current == Session.Host ? string.Empty : "[" + Session.Current.Name + "] ";
-        Output.Write($"{screen}message: {Localization.instance.Localize(text)}");
+        Output.Write($"{Session.Screen}message: {Localization.instance.Localize(text)}");
     }
 }
 

@@ -19,6 +19,9 @@ public sealed class Session
     public PlatformUserID UserId;
     public Player Player;
 
+    /// <summary>Marks what a peer's screen shows, in the one console.</summary>
+    public static string Screen => Current == Host ? string.Empty : "[" + Current.Name + "] ";
+
     public static long NewId() => new System.Random().NextInt64(1, long.MaxValue);
 
     public static IEnumerable<Session> All() => new[] { Host }.Concat(s_peers);
@@ -110,8 +113,8 @@ public static class GameHost
         s_world = new GameObject("_World");
         s_world.SetActive(false);
         s_world.AddComponent<ZNet>();
-        s_world.AddComponent<ObjectDB>().m_items = Items();
         s_world.AddComponent<ZNetScene>().m_prefabs = Prefabs.Where(p => p.GetComponent<ZNetView>()).ToList();
+        s_world.AddComponent<ObjectDB>().m_items = Items();
         s_world.AddComponent<ZoneSystem>();
         s_world.AddComponent<Pathfinding>();
         var game = s_world.AddComponent<Game>();

@@ -211,7 +211,11 @@ public class ObjectDB : MonoBehaviour
     {
         m_itemByHash.Clear();
         foreach (GameObject item in m_items)
-            if (item) m_itemByHash[item.name.GetStableHashCode()] = item;
+        {
+            if (!item) continue;
+            m_itemByHash[item.name.GetStableHashCode()] = item;
+            item.GetComponent<ItemDrop>().m_itemData.m_dropPrefab = item;
+        }
     }
 
     public GameObject GetItemPrefab(string name) => GetItemPrefab(name.GetStableHashCode());
@@ -322,7 +326,7 @@ public class EffectList
         foreach (EffectData effect in m_effectPrefabs ?? Array.Empty<EffectData>())
         {
             if (!effect.m_enabled || !effect.m_prefab || (variant >= 0 && effect.m_variant >= 0 && effect.m_variant != variant)) continue;
-            Output.Write($"effect {effect.m_prefab.name} at {basePos}");
+            Output.Write($"{Session.Screen}effect {effect.m_prefab.name} at {basePos}");
             GameObject go = Object.Instantiate(effect.m_prefab, basePos, baseRot, baseParent);
             Object.Destroy(go, 2f);
             made.Add(go);

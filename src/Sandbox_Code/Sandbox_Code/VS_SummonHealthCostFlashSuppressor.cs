@@ -7,6 +7,7 @@ namespace Vikings_Summoner
     internal static class VS_SummonHealthCostFlashSuppressor
     {
         private static int _suppressFrames;
+        private static int _markedFrame;
 
         private static readonly FieldInfo FI_AttackCharacter =
             AccessTools.Field(typeof(Attack), "m_character");
@@ -16,12 +17,13 @@ namespace Vikings_Summoner
 
         internal static bool ShouldSuppress
         {
-            get { return _suppressFrames > 0; }
+            get { return _suppressFrames > 0 && UnityEngine.Time.frameCount - _markedFrame < 2; }
         }
 
         internal static void Mark()
         {
             _suppressFrames = 2;
+            _markedFrame = UnityEngine.Time.frameCount;
         }
 
         internal static void Tick()
