@@ -48,13 +48,15 @@ public sealed class GameWorld : IDisposable
     public static BepInEx.BaseUnityPlugin Plugin => Chainloader.PluginInfos["caldebex.Vikings_Summoner"].Instance;
 
     /// <summary>Sets one of the plug-in's settings for this test; it is set back afterwards.</summary>
-    public void Set<T>(string section, string key, T value)
+    public void Set<T>(string section, string key, T value) => Set(Plugin.Config.Bind(section, key, value), value!);
+
+    public void Set(BepInEx.Configuration.ConfigEntryBase entry, object value)
     {
-        BepInEx.Configuration.ConfigEntry<T> entry = Plugin.Config.Bind(section, key, value);
-        T old = entry.Value;
-        m_restore.Add(() => entry.Value = old);
-        entry.Value = value;
+        object old = entry.BoxedValue;
+        m_restore.Add(() => entry.BoxedValue = old);
+        entry.BoxedValue = value;
     }
+
 
     public void Dispose()
     {
