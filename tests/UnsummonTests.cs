@@ -81,14 +81,16 @@ public class UnsummonTests
     }
 
     [Fact]
-    public void GamesOwnUnsummonIsOffForSummonsAndDeadSummonsAreCleared()
+    public void GamesOwnUnsummonAndFeedingAreOffForSummonsAndDeadSummonsAreCleared()
     {
         using var world = new GameWorld();
         world.Cast();
         Character summon = GameWorld.Summon!;
         summon.GetComponent<Tameable>().m_unSummonDistance = 1f;
+        world.Run("give RD_meat_patty", "use 1 RD_meat_patty");
         GameWorld.Advance(0.5f);
         Assert.True(summon);
+        Assert.Equal(1, GameWorld.Player.GetInventory().CountItems("RD_meat_patty"));
 
         GameWorld.Damage(summon, 1000f);
         GameWorld.Advance(0.5f);

@@ -224,8 +224,7 @@ namespace BepInEx.Logging
         Error = 2,
         Warning = 4,
         Message = 8,
-        Info = 16,
-        Debug = 32
+        Info = 16
     }
 
     public class ManualLogSource
@@ -246,7 +245,6 @@ namespace BepInEx.Logging
         public void LogWarning(object data) => Log(LogLevel.Warning, data);
         public void LogMessage(object data) => Log(LogLevel.Message, data);
         public void LogInfo(object data) => Log(LogLevel.Info, data);
-        public void LogDebug(object data) => Log(LogLevel.Debug, data);
     }
 
     public static class Logger

@@ -130,7 +130,6 @@ namespace BepInEx.Configuration
         public string ConfigFilePath { get; }
         public bool SaveOnConfigSet { get; set; } = true;
         public event EventHandler<SettingChangedEventArgs> SettingChanged;
-        public event EventHandler ConfigReloaded;
 
         public ConfigEntry<T> Bind<T>(string section, string key, T defaultValue, ConfigDescription configDescription = null)
         {
@@ -169,7 +168,6 @@ namespace BepInEx.Configuration
                 }
             }
 
-            ConfigReloaded?.Invoke(this, EventArgs.Empty);
         }
 
         public void Save()

@@ -17,10 +17,7 @@ namespace ItemManager
     {
         Disabled = 0,
         Recipe = 1,
-        Stats = 2,
-        Drop = 4,
-        Trader = 8,
-        Full = Recipe | Stats | Drop | Trader
+        Stats = 2
     }
 
     public struct Requirement
@@ -51,7 +48,7 @@ namespace ItemManager
     {
         internal static readonly List<Item> registeredItems = new();
         public readonly GameObject Prefab;
-        public Configurability Configurable = Configurability.Full;
+        public Configurability Configurable;
         public int CraftAmount = 1;
         public readonly RequiredResourceList RequiredItems = new();
         public readonly RequiredResourceList RequiredUpgradeItems = new();

@@ -17,12 +17,6 @@ namespace ServerSync
         public SyncedConfigEntry(ConfigEntry<T> sourceConfig) => SourceConfig = sourceConfig;
 
         public override ConfigEntryBase BaseConfig => SourceConfig;
-
-        public T Value
-        {
-            get => SourceConfig.Value;
-            set => SourceConfig.Value = value;
-        }
     }
 
     public class ConfigSync
@@ -41,9 +35,6 @@ namespace ServerSync
             Name = name;
             configSyncs.Add(this);
         }
-
-        public bool IsLocked => LockingEntry?.BaseConfig.BoxedValue is true;
-        public bool IsSourceOfTruth => ZNet.instance == null || ZNet.instance.IsServer();
 
         public SyncedConfigEntry<T> AddConfigEntry<T>(ConfigEntry<T> configEntry)
         {

@@ -114,12 +114,6 @@ namespace UnityEngine
             return go;
         }
 
-        internal static GameObject CreateAssetChild(GameObject parent, string name)
-        {
-            var go = new GameObject(name, true);
-            go.transform.SetParent(parent.transform, false);
-            return go;
-        }
 
         private static MethodInfo FindMethod(Type type, string name)
         {
@@ -512,14 +506,11 @@ namespace UnityEngine
         public static float deltaTime;
         public static float timeScale = 1f;
         public static int frameCount;
-        public static float fixedDeltaTime = 0.02f;
     }
 
     public static class Application
     {
         public static bool isBatchMode;
-        public static string version = "0.0.0";
-        public static void Quit() => Output.Write("Application.Quit");
     }
 
     /// <summary>Where the engine, the game and the plug-ins print: the host shows it, tests read it.</summary>

@@ -68,8 +68,6 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
             Engine.Instantiate(original, position, rotation, parent);
-
-        public static T[] FindObjectsOfType<T>() where T : Object => Engine.FindObjects<T>(false).ToArray();
     }
 
     [AttributeUsage(AttributeTargets.Field)]
@@ -194,17 +192,6 @@ namespace UnityEngine
                 Collect(child.gameObject, list, includeInactive);
         }
 
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = m_transform; t is not null; t = t.m_parent)
-            {
-                T found = t.gameObject.GetComponent<T>();
-                if (found is Object o ? Alive(o) : found != null) return found;
-            }
-
-            return default;
-        }
-
         public void SetActive(bool value)
         {
             if (m_activeSelf == value) return;
@@ -231,15 +218,12 @@ namespace UnityEngine
             }
         }
 
-        public string tag => m_gameObject.tag;
-        public bool CompareTag(string tag) => m_gameObject.tag == tag;
         public T GetComponent<T>() => m_gameObject.GetComponent<T>();
         public Component GetComponent(Type type) => m_gameObject.GetComponent(type);
         public bool TryGetComponent<T>(out T component) => m_gameObject.TryGetComponent(out component);
         public T[] GetComponents<T>() => m_gameObject.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => m_gameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => m_gameObject.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>() => m_gameObject.GetComponentInParent<T>();
     }
 
     public class Behaviour : Component
@@ -295,7 +279,7 @@ namespace UnityEngine
         }
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform m_parent;
         internal readonly List<Transform> m_children = new();
@@ -338,8 +322,6 @@ namespace UnityEngine
         }
 
         public Vector3 forward => rotation * Vector3.forward;
-        public Vector3 right => rotation * Vector3.right;
-        public Vector3 up => rotation * Vector3.up;
         public Transform parent
         {
             get => m_parent;
@@ -347,9 +329,6 @@ namespace UnityEngine
         }
 
         public Transform root => m_parent is null ? this : m_parent.root;
-        public int childCount => m_children.Count;
-        public Transform GetChild(int index) => m_children[index];
-        public IEnumerator GetEnumerator() => m_children.GetEnumerator();
 
         public void SetParent(Transform newParent, bool worldPositionStays = true)
         {
@@ -365,24 +344,11 @@ namespace UnityEngine
             }
         }
 
-        public Transform Find(string childName)
-        {
-            foreach (Transform child in m_children)
-                if (child.name == childName) return child;
-            return null;
-        }
-
         public Vector3 TransformPoint(Vector3 point) => position + rotation * point;
         public Vector3 InverseTransformPoint(Vector3 point) => Quaternion.Inverse(rotation) * (point - position);
         public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
 
         public void Rotate(Vector3 axis, float angle) => rotation = rotation * Quaternion.AngleAxis(angle, axis);
-
-        public void SetPositionAndRotation(Vector3 pos, Quaternion rot)
-        {
-            position = pos;
-            rotation = rot;
-        }
     }
 
     public class RectTransform : Transform

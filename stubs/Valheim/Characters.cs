@@ -23,7 +23,6 @@ public class HitData
 {
     public DamageTypes m_damage;
     public Vector3 m_point;
-    public Vector3 m_dir;
 
     public enum DamageModifier
     {
@@ -223,7 +222,7 @@ public class Character : MonoBehaviour, Hoverable
     {
     }
 
-    public virtual string GetHoverText() => GetHoverName();
+    public virtual string GetHoverText() => GetComponent<Tameable>() is { } tameable ? tameable.GetHoverText() : GetHoverName();
     public virtual string GetHoverName() => Localization.instance.Localize(m_name);
 }
 
@@ -501,6 +500,7 @@ public class Player : Humanoid
     public override void OnDeath()
     {
         base.OnDeath();
+        UnequipAllItems();
         Message(MessageHud.MessageType.Center, "$msg_youdied");
         if (this == Session.Host.Player && Game.instance) Game.instance.RequestRespawn(3f);
     }
@@ -528,7 +528,6 @@ public class Skills : MonoBehaviour
     public enum SkillType
     {
         None = 0,
-        ElementalMagic = 9,
         BloodMagic = 10
     }
 

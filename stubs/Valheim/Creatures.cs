@@ -178,7 +178,14 @@ public class Tameable : MonoBehaviour, Interactable, Hoverable
         return true;
     }
 
-    public bool UseItem(Humanoid user, ItemDrop.ItemData item) => false;
+    /// <summary>A tamed creature eats food given to it, and heals.</summary>
+    public bool UseItem(Humanoid user, ItemDrop.ItemData item)
+    {
+        if (item.m_shared.m_itemType != ItemDrop.ItemData.ItemType.Consumable || !m_character.IsTamed()) return false;
+        user.GetInventory().RemoveItem(item, 1);
+        m_character.Heal(m_character.GetMaxHealth() * 0.25f);
+        return true;
+    }
 
     public string GetHoverText()
     {
@@ -215,7 +222,6 @@ public class ZSyncAnimation : MonoBehaviour
     private readonly Dictionary<string, bool> m_bools = new();
 
     public void SetBool(string name, bool value) => m_bools[name] = value;
-    public bool GetBool(string name) => m_bools.TryGetValue(name, out bool value) && value;
 }
 
 public class CharacterAnimEvent : MonoBehaviour

@@ -17,7 +17,7 @@ public static class GameConsole
 
     private const string Help =
         "commands: start, menu, save, quit, help, wait SECONDS, timescale N, give PREFAB [amount] [quality], equip ITEM, " +
-        "unequip ITEM, attack, skill NAME LEVEL, status, summons, use [N], tooltip ITEM, recipes [STATION], build PIECE, " +
+        "unequip ITEM, drop ITEM, attack, skill NAME LEVEL, status, summons, use [N] [ITEM], tooltip ITEM, recipes [STATION], build PIECE, " +
         "craft ITEM [quality], hud, audio, hit N, walk X Z, spawn CREATURE, killall, teleport X Y Z, die, join NAME, " +
         "as NAME COMMAND, leave NAME";
 
@@ -122,7 +122,11 @@ public static class GameConsole
                 Say($"skill {a[1]} {a[2]}");
                 break;
             case "status": Status(player); break;
-            case "use": Use(player, a.Length > 1 ? int.Parse(a[1]) : 1); break;
+            case "use": Use(player, a.Length > 1 ? int.Parse(a[1]) : 1, a.Length > 2 ? Find(player, a[2], false) : null); break;
+            case "drop":
+                ItemDrop.ItemData toDrop = Find(player, a[1], false);
+                Say(toDrop != null && player.DropItem(player.GetInventory(), toDrop, toDrop.m_stack) ? $"dropped {a[1]}" : $"no {a[1]} to drop");
+                break;
             case "tooltip":
                 ItemDrop.ItemData item = Find(player, a[1], false) ?? ObjectDB.instance.GetItemPrefab(a[1])?.GetComponent<ItemDrop>().m_itemData;
                 Say(item == null ? "no item " + a[1] : L(ItemDrop.ItemData.GetTooltip(item, item.m_quality, false, 0f, -1, false)));
@@ -251,7 +255,7 @@ public static class GameConsole
         Say(string.Join("\n", lines));
     }
 
-    private static void Use(Player player, int index)
+    private static void Use(Player player, int index, ItemDrop.ItemData item)
     {
         List<Character> summons = LoadedSummons();
         if (index < 1 || index > summons.Count)
@@ -261,7 +265,8 @@ public static class GameConsole
         }
 
         Interactable interactable = summons[index - 1].GetComponent<Interactable>();
-        Say(interactable != null && interactable.Interact(player, false, false) ? $"used summon {index}" : $"nothing happens to summon {index}");
+        bool used = interactable != null && (item != null ? interactable.UseItem(player, item) : interactable.Interact(player, false, false));
+        Say(used ? $"used {(item != null ? item.m_shared.m_name + " on " : string.Empty)}summon {index}" : $"nothing happens to summon {index}");
     }
 
     private static void Audio()

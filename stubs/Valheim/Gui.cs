@@ -54,8 +54,6 @@ public class Localization
 
     public void AddWord(string key, string value) => m_translations[key] = value;
 
-    public bool TryGetWord(string key, out string value) => m_translations.TryGetValue(key, out value);
-
     public string Localize(string text)
     {
         if (string.IsNullOrEmpty(text)) return text ?? string.Empty;

@@ -9,7 +9,7 @@ using System.Text;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
-public class ItemDrop : MonoBehaviour, Hoverable, Interactable
+public class ItemDrop : MonoBehaviour
 {
     public ItemData m_itemData = new();
 
@@ -17,18 +17,6 @@ public class ItemDrop : MonoBehaviour, Hoverable, Interactable
     {
         m_itemData.m_dropPrefab = ObjectDB.instance ? ObjectDB.instance.GetItemPrefab(Utils.GetPrefabName(gameObject)) : null;
     }
-
-    public string GetHoverText() => GetHoverName();
-    public string GetHoverName() => Localization.instance.Localize(m_itemData.m_shared.m_name);
-
-    public bool Interact(Humanoid user, bool hold, bool alt)
-    {
-        if (hold || !user.GetInventory().AddItem(m_itemData)) return false;
-        ZNetScene.instance.Destroy(gameObject);
-        return true;
-    }
-
-    public bool UseItem(Humanoid user, ItemData item) => false;
 
     [Serializable]
     public class ItemData
@@ -61,10 +49,6 @@ public class ItemDrop : MonoBehaviour, Hoverable, Interactable
 
         public bool IsWeapon() => m_shared.m_itemType is ItemType.OneHandedWeapon or ItemType.TwoHandedWeapon or ItemType.Bow;
 
-        public bool IsEquipable() => m_shared.m_itemType is ItemType.OneHandedWeapon or ItemType.TwoHandedWeapon or ItemType.Bow
-            or ItemType.Shield or ItemType.Helmet or ItemType.Chest or ItemType.Legs or ItemType.Shoulder or ItemType.Utility or ItemType.Tool;
-
-        public string GetTooltip(int stackOverride = -1) => GetTooltip(this, m_quality, false, 0f, stackOverride, false);
 
         /// <summary>The tooltip text, with $ tokens for the caller to localize.</summary>
         public static string GetTooltip(ItemData item, int qualityLevel, bool crafting, float worldLevel, int stackOverride, bool showQuality)
@@ -110,7 +94,6 @@ public class ItemDrop : MonoBehaviour, Hoverable, Interactable
 
 public class Inventory
 {
-    public Action m_onChanged;
     public string m_name;
     private readonly List<ItemDrop.ItemData> m_inventory = new();
 
@@ -133,14 +116,14 @@ public class Inventory
             item.m_equipped = false;
             item.m_stack = Mathf.Min(amount, item.m_shared.m_maxStackSize);
             amount -= item.m_stack;
-            AddItem(item);
-            added = item;
+            added = AddItem(item);
         }
 
         return added;
     }
 
-    public bool AddItem(ItemDrop.ItemData item)
+    /// <summary>Adds the item, onto a stack of the same kind where there is room; returns the item that holds it.</summary>
+    public ItemDrop.ItemData AddItem(ItemDrop.ItemData item)
     {
         ItemDrop.ItemData stack = m_inventory.Find(i => i.m_shared.m_name == item.m_shared.m_name && i.m_quality == item.m_quality &&
                                                       i.m_stack < i.m_shared.m_maxStackSize);
@@ -151,27 +134,18 @@ public class Inventory
             item.m_stack -= moved;
         }
 
-        if (item.m_stack > 0) m_inventory.Add(item);
-        Changed();
-        return true;
+        if (item.m_stack <= 0) return stack;
+        m_inventory.Add(item);
+        return item;
     }
 
     public int CountItems(string name, int quality = -1) =>
         m_inventory.Where(i => i.m_shared.m_name == name && (quality < 0 || i.m_quality == quality)).Sum(i => i.m_stack);
 
-    public bool RemoveItem(ItemDrop.ItemData item)
-    {
-        if (!m_inventory.Remove(item)) return false;
-        Changed();
-        return true;
-    }
-
-    public bool RemoveItem(ItemDrop.ItemData item, int amount)
+    public void RemoveItem(ItemDrop.ItemData item, int amount)
     {
         item.m_stack -= amount;
         if (item.m_stack <= 0) m_inventory.Remove(item);
-        Changed();
-        return true;
     }
 
     public void RemoveItem(string name, int amount)
@@ -185,7 +159,6 @@ public class Inventory
         }
     }
 
-    public void Changed() => m_onChanged?.Invoke();
 }
 
 public class ObjectDB : MonoBehaviour

@@ -123,7 +123,6 @@ public class ZDO
     public float GetFloat(int hash, float defaultValue = 0f) => Get(hash, defaultValue);
     public bool GetBool(int hash, bool defaultValue = false) => Get(hash, defaultValue ? 1 : 0) != 0;
     public string GetString(int hash, string defaultValue = "") => Get(hash, defaultValue);
-    public Vector3 GetVec3(int hash, Vector3 defaultValue) => Get(hash, defaultValue);
     public int GetInt(string name, int defaultValue = 0) => GetInt(name.GetStableHashCode(), defaultValue);
     public long GetLong(string name, long defaultValue = 0) => GetLong(name.GetStableHashCode(), defaultValue);
     public float GetFloat(string name, float defaultValue = 0f) => GetFloat(name.GetStableHashCode(), defaultValue);
@@ -292,7 +291,6 @@ public class ZPackage
 
     public byte[] GetArray() => m_stream.ToArray();
     public void Write(int value) => m_writer.Write(value);
-    public void Write(long value) => m_writer.Write(value);
     public void Write(string value) => m_writer.Write(value ?? string.Empty);
 
     public void Write(ZDOID id)
@@ -302,7 +300,6 @@ public class ZPackage
     }
 
     public int ReadInt() => m_reader.ReadInt32();
-    public long ReadLong() => m_reader.ReadInt64();
     public string ReadString() => m_reader.ReadString();
     public ZDOID ReadZDOID() => new(m_reader.ReadInt64(), m_reader.ReadUInt32());
 }
@@ -399,7 +396,6 @@ public class ZNetPeer
     public long m_uid;
     public ZDOID m_characterID;
     public string m_playerName;
-    public Vector3 m_refPos;
 }
 
 /// <summary>The network manager: server flag, world time, peers and the player list.</summary>
@@ -435,7 +431,6 @@ public class ZNet : MonoBehaviour
 
     public bool IsServer() => Session.Current.IsServer;
     public DateTime GetTime() => new((long)(m_netTime * TimeSpan.TicksPerSecond));
-    public double GetTimeSeconds() => m_netTime;
 
     public List<PlayerInfo> GetPlayerList()
     {
@@ -656,8 +651,7 @@ public class Pathfinding : MonoBehaviour
 
     public enum AgentType
     {
-        Humanoid = 1,
-        HumanoidBig = 4
+        Humanoid = 1
     }
 
     private void Awake() => instance = this;
