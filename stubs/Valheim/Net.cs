@@ -110,13 +110,11 @@ public class ZDO
     public void Set(int hash, float value) => m_values[hash] = value;
     public void Set(int hash, bool value) => m_values[hash] = value ? 1 : 0;
     public void Set(int hash, string value) => m_values[hash] = value ?? string.Empty;
-    public void Set(int hash, Vector3 value) => m_values[hash] = value;
     public void Set(string name, int value) => Set(name.GetStableHashCode(), value);
     public void Set(string name, long value) => Set(name.GetStableHashCode(), value);
     public void Set(string name, float value) => Set(name.GetStableHashCode(), value);
     public void Set(string name, bool value) => Set(name.GetStableHashCode(), value);
     public void Set(string name, string value) => Set(name.GetStableHashCode(), value);
-    public void Set(string name, Vector3 value) => Set(name.GetStableHashCode(), value);
 
     public int GetInt(int hash, int defaultValue = 0) => Get(hash, defaultValue);
     public long GetLong(int hash, long defaultValue = 0) => Get(hash, defaultValue);
@@ -147,7 +145,6 @@ public class ZDO
                 case long l: w.Write((byte)1); w.Write(l); break;
                 case float f: w.Write((byte)2); w.Write(f); break;
                 case string s: w.Write((byte)3); w.Write(s); break;
-                case Vector3 v: w.Write((byte)4); w.Write(v.x); w.Write(v.y); w.Write(v.z); break;
             }
         }
     }
@@ -164,8 +161,7 @@ public class ZDO
                 0 => r.ReadInt32(),
                 1 => r.ReadInt64(),
                 2 => r.ReadSingle(),
-                3 => r.ReadString(),
-                _ => new Vector3(r.ReadSingle(), r.ReadSingle(), r.ReadSingle())
+                _ => r.ReadString()
             };
         }
 
@@ -410,7 +406,6 @@ public class ZNet : MonoBehaviour
         public string m_name;
         public CrossNetworkUserInfo m_userInfo;
         public ZDOID m_characterID;
-        public Vector3 m_position;
     }
 
     private void Awake()
@@ -443,7 +438,6 @@ public class ZNet : MonoBehaviour
             {
                 m_name = player.GetPlayerName(),
                 m_characterID = player.m_nview.GetZDO().m_uid,
-                m_position = player.transform.position,
                 m_userInfo = new CrossNetworkUserInfo { m_id = session.UserId, m_displayName = session.Name }
             });
         }
@@ -510,16 +504,10 @@ public class ZNetView : MonoBehaviour
     public void Destroy() => ZNetScene.instance.Destroy(gameObject);
 
     public void Register(string name, Action<long> f) => m_functions[name] = f;
-    public void Register<T>(string name, Action<long, T> f) => m_functions[name] = f;
 
     public void InvokeRPC(string method, params object[] parameters)
     {
         if (IsValid()) ZRoutedRpc.instance.InvokeRoutedRPC(m_zdo.GetOwner(), m_zdo.m_uid, method, parameters);
-    }
-
-    public void InvokeRPC(long targetID, string method, params object[] parameters)
-    {
-        if (IsValid()) ZRoutedRpc.instance.InvokeRoutedRPC(targetID, m_zdo.m_uid, method, parameters);
     }
 }
 
