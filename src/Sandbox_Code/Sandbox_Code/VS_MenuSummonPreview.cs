@@ -43,7 +43,10 @@ namespace Vikings_Summoner
 
         internal static void Register(Harmony harmony)
         {
-            harmony.PatchAll(typeof(VS_MenuSummonPreview));
+            foreach (Type nested in typeof(VS_MenuSummonPreview).GetNestedTypes(BindingFlags.NonPublic))
+            {
+                harmony.CreateClassProcessor(nested).Patch();
+            }
         }
 
         private static void RebuildPreview(FejdStartup fejd)
@@ -79,8 +82,8 @@ namespace Vikings_Summoner
             Quaternion rot = anchor.rotation;
             _previewSummon = UnityEngine.Object.Instantiate(prefab, pos, rot);
             _previewSummon.name = prefab.name + "_MenuPreview";
-            SnapToGroundIfPossible(_previewSummon.transform, 2f, 3f);
             PrepareVisualOnlyClone(_previewSummon);
+            SnapToGroundIfPossible(_previewSummon.transform, 2f, 3f);
         }
 
         private static string TryResolveMenuPrefabName(Humanoid humanoid)
