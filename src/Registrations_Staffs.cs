@@ -18,8 +18,7 @@ namespace Vikings_Summoner
             RD_inv_staff_meadows.RequiredUpgradeItems.Add("Wood", 8);
             RD_inv_staff_meadows.RequiredUpgradeItems.Add("GreydwarfEye", 4);
             RD_inv_staff_meadows.RequiredUpgradeItems.Add("Flint", 4);
-            var RD_inv_staff_meadows_prefab = RD_inv_staff_meadows.Prefab;
-            PieceManager.MaterialReplacer.RegisterGameObjectForShaderSwap(RD_inv_staff_meadows_prefab, PieceManager.MaterialReplacer.ShaderType.UseUnityShader);
+            PieceManager.MaterialReplacer.RegisterGameObjectForShaderSwap(RD_inv_staff_meadows.Prefab, PieceManager.MaterialReplacer.ShaderType.UseUnityShader);
 //****************************************
             var RD_inv_staff_bforest = new Item("rd_armor", "RD_inv_staff_bforest", "assets")
             {
@@ -33,8 +32,7 @@ namespace Vikings_Summoner
             RD_inv_staff_bforest.RequiredUpgradeItems.Add("RoundLog", 8);
             RD_inv_staff_bforest.RequiredUpgradeItems.Add("SurtlingCore", 5);
             RD_inv_staff_bforest.RequiredUpgradeItems.Add("Bronze", 2);
-            var RD_inv_staff_bforest_prefab = RD_inv_staff_bforest.Prefab;
-            PieceManager.MaterialReplacer.RegisterGameObjectForShaderSwap(RD_inv_staff_bforest_prefab, PieceManager.MaterialReplacer.ShaderType.UseUnityShader);
+            PieceManager.MaterialReplacer.RegisterGameObjectForShaderSwap(RD_inv_staff_bforest.Prefab, PieceManager.MaterialReplacer.ShaderType.UseUnityShader);
 //****************************************
             var RD_inv_staff_swamp = new Item("rd_armor", "RD_inv_staff_swamp", "assets")
             {
@@ -48,8 +46,7 @@ namespace Vikings_Summoner
             RD_inv_staff_swamp.RequiredUpgradeItems.Add("Guck", 8);
             RD_inv_staff_swamp.RequiredUpgradeItems.Add("Iron", 10);
             RD_inv_staff_swamp.RequiredUpgradeItems.Add("TrophySkeleton", 6);
-            var RD_inv_staff_swamp_prefab = RD_inv_staff_swamp.Prefab;
-            PieceManager.MaterialReplacer.RegisterGameObjectForShaderSwap(RD_inv_staff_swamp_prefab, PieceManager.MaterialReplacer.ShaderType.UseUnityShader);
+            PieceManager.MaterialReplacer.RegisterGameObjectForShaderSwap(RD_inv_staff_swamp.Prefab, PieceManager.MaterialReplacer.ShaderType.UseUnityShader);
 //****************************************
             var RD_inv_staff_mountain = new Item("rd_armor", "RD_inv_staff_mountain", "assets")
             {
@@ -63,8 +60,7 @@ namespace Vikings_Summoner
             RD_inv_staff_mountain.RequiredUpgradeItems.Add("ElderBark", 11);
             RD_inv_staff_mountain.RequiredUpgradeItems.Add("FreezeGland", 8);
             RD_inv_staff_mountain.RequiredUpgradeItems.Add("Silver", 8);
-            var RD_inv_staff_mountain_prefab = RD_inv_staff_mountain.Prefab;
-            PieceManager.MaterialReplacer.RegisterGameObjectForShaderSwap(RD_inv_staff_mountain_prefab, PieceManager.MaterialReplacer.ShaderType.UseUnityShader);
+            PieceManager.MaterialReplacer.RegisterGameObjectForShaderSwap(RD_inv_staff_mountain.Prefab, PieceManager.MaterialReplacer.ShaderType.UseUnityShader);
 //****************************************
             var RD_inv_staff_plains = new Item("rd_armor", "RD_inv_staff_plains", "assets")
             {
@@ -78,8 +74,7 @@ namespace Vikings_Summoner
             RD_inv_staff_plains.RequiredUpgradeItems.Add("LoxPelt", 11);
             RD_inv_staff_plains.RequiredUpgradeItems.Add("RoundLog", 8);
             RD_inv_staff_plains.RequiredUpgradeItems.Add("BlackMetal", 8);
-            var RD_inv_staff_plains_prefab = RD_inv_staff_plains.Prefab;
-            PieceManager.MaterialReplacer.RegisterGameObjectForShaderSwap(RD_inv_staff_plains_prefab, PieceManager.MaterialReplacer.ShaderType.UseUnityShader);
+            PieceManager.MaterialReplacer.RegisterGameObjectForShaderSwap(RD_inv_staff_plains.Prefab, PieceManager.MaterialReplacer.ShaderType.UseUnityShader);
 //****************************************
             var RD_inv_staff_mistlands = new Item("rd_armor", "RD_inv_staff_mistlands", "assets")
             {
@@ -93,8 +88,7 @@ namespace Vikings_Summoner
             RD_inv_staff_mistlands.RequiredUpgradeItems.Add("YggdrasilWood", 11);
             RD_inv_staff_mistlands.RequiredUpgradeItems.Add("Eitr", 6);
             RD_inv_staff_mistlands.RequiredUpgradeItems.Add("GiantBloodSack", 1);
-            var RD_inv_staff_mistlands_prefab = RD_inv_staff_mistlands.Prefab;
-            PieceManager.MaterialReplacer.RegisterGameObjectForShaderSwap(RD_inv_staff_mistlands_prefab, PieceManager.MaterialReplacer.ShaderType.UseUnityShader);
+            PieceManager.MaterialReplacer.RegisterGameObjectForShaderSwap(RD_inv_staff_mistlands.Prefab, PieceManager.MaterialReplacer.ShaderType.UseUnityShader);
 //****************************************
             var RD_inv_staff_ashlands = new Item("rd_armor", "RD_inv_staff_ashlands", "assets")
             {
@@ -108,8 +102,7 @@ namespace Vikings_Summoner
             RD_inv_staff_ashlands.RequiredUpgradeItems.Add("YggdrasilWood", 11);
             RD_inv_staff_ashlands.RequiredUpgradeItems.Add("FlametalNew", 6);
             RD_inv_staff_ashlands.RequiredUpgradeItems.Add("CharredBone", 6);
-            var RD_inv_staff_ashlands_prefab = RD_inv_staff_ashlands.Prefab;
-            PieceManager.MaterialReplacer.RegisterGameObjectForShaderSwap(RD_inv_staff_ashlands_prefab, PieceManager.MaterialReplacer.ShaderType.UseUnityShader);
+            PieceManager.MaterialReplacer.RegisterGameObjectForShaderSwap(RD_inv_staff_ashlands.Prefab, PieceManager.MaterialReplacer.ShaderType.UseUnityShader);
         }
     }
 }

@@ -11,9 +11,9 @@ using JetBrains.Annotations;
 
 namespace Vikings_Summoner
 {
-	internal static class Registrations_Grimories
+	internal static class Registrations_Grimoires
 	{
-		public static void RegisterGrimories()
+		public static void RegisterGrimoires()
 		{
 			//shaman armor grimoire 
 			Item grimoire01 = new Item("rd_armor", "RD_grimoire_01", "assets");

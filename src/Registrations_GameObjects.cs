@@ -5,9 +5,9 @@ using ItemManager;
 namespace Vikings_Summoner;
 
 
-internal static class Registrations_GameObjetcs
+internal static class Registrations_GameObjects
 {
-    public static void RegisterGameObjetcs()
+    public static void RegisterGameObjects()
     {
         PrefabManager.RegisterPrefab("rd_armor", "fx_backstab_rd_armor");
         PrefabManager.RegisterPrefab("rd_armor", "fx_crit_rd_armor");
