@@ -152,18 +152,18 @@ namespace Vikings_Summoner
             PieceManager.MaterialReplacer.RegisterGameObjectForShaderSwap(swampchest.Prefab,PieceManager.MaterialReplacer.ShaderType.UseUnityShader);
             
             // Legs
-            Item swamplegss = new("rd_armor", "RD_inv_legs_swamp");
+            Item swamplegs = new("rd_armor", "RD_inv_legs_swamp");
             
-            swamplegss.Configurable = Configurability.Recipe | Configurability.Stats;
-            swamplegss.Crafting.Add("RD_necromancer_table",2);
-            swamplegss.RequiredItems.Add("Iron", 12);
-            swamplegss.RequiredItems.Add("ElderBark", 8);
-            swamplegss.RequiredItems.Add("Entrails", 8);
+            swamplegs.Configurable = Configurability.Recipe | Configurability.Stats;
+            swamplegs.Crafting.Add("RD_necromancer_table",2);
+            swamplegs.RequiredItems.Add("Iron", 12);
+            swamplegs.RequiredItems.Add("ElderBark", 8);
+            swamplegs.RequiredItems.Add("Entrails", 8);
             
-            swamplegss.RequiredUpgradeItems.Add("Iron", 3);
-            swamplegss.RequiredUpgradeItems.Add("ElderBark", 4);
-            swamplegss.RequiredUpgradeItems.Add("Entrails", 4);
-            PieceManager.MaterialReplacer.RegisterGameObjectForShaderSwap(swamplegss.Prefab,PieceManager.MaterialReplacer.ShaderType.UseUnityShader);
+            swamplegs.RequiredUpgradeItems.Add("Iron", 3);
+            swamplegs.RequiredUpgradeItems.Add("ElderBark", 4);
+            swamplegs.RequiredUpgradeItems.Add("Entrails", 4);
+            PieceManager.MaterialReplacer.RegisterGameObjectForShaderSwap(swamplegs.Prefab,PieceManager.MaterialReplacer.ShaderType.UseUnityShader);
             
             // Cape
             Item swampcape = new("rd_armor", "RD_inv_cape_swamp");

@@ -4,23 +4,23 @@ namespace Vikings_Summoner
     {
         public static void Register()
         {
-            ItemManager.Item plains_bear_undead_mace = new("brisaria", "RD_skeleton_bronze_mace_inv", "assets")
+            ItemManager.Item skeleton_bronze_mace = new("brisaria", "RD_skeleton_bronze_mace_inv", "assets")
             {
                 Configurable = ItemManager.Configurability.Disabled
             };
-            PieceManager.MaterialReplacer.RegisterGameObjectForShaderSwap(plains_bear_undead_mace.Prefab, PieceManager.MaterialReplacer.ShaderType.UseUnityShader);
+            PieceManager.MaterialReplacer.RegisterGameObjectForShaderSwap(skeleton_bronze_mace.Prefab, PieceManager.MaterialReplacer.ShaderType.UseUnityShader);
 
-            ItemManager.Item plains_bear_undead_sword = new("brisaria", "RD_skeleton_bronze_sword_inv", "assets")
+            ItemManager.Item skeleton_bronze_sword = new("brisaria", "RD_skeleton_bronze_sword_inv", "assets")
             {
                 Configurable = ItemManager.Configurability.Disabled
             };
-            PieceManager.MaterialReplacer.RegisterGameObjectForShaderSwap(plains_bear_undead_sword.Prefab, PieceManager.MaterialReplacer.ShaderType.UseUnityShader);
+            PieceManager.MaterialReplacer.RegisterGameObjectForShaderSwap(skeleton_bronze_sword.Prefab, PieceManager.MaterialReplacer.ShaderType.UseUnityShader);
 
-            ItemManager.Item plains_bear_undead_shield = new("brisaria", "RD_skeleton_wood_shield_inv", "assets")
+            ItemManager.Item skeleton_wood_shield = new("brisaria", "RD_skeleton_wood_shield_inv", "assets")
             {
                 Configurable = ItemManager.Configurability.Disabled
             };
-            PieceManager.MaterialReplacer.RegisterGameObjectForShaderSwap(plains_bear_undead_shield.Prefab, PieceManager.MaterialReplacer.ShaderType.UseUnityShader);
+            PieceManager.MaterialReplacer.RegisterGameObjectForShaderSwap(skeleton_wood_shield.Prefab, PieceManager.MaterialReplacer.ShaderType.UseUnityShader);
 
             ItemManager.Item skeleton_mace = new("brisaria", "RD_skeleton_iron_mace_inv", "assets")
             {
@@ -77,17 +77,17 @@ namespace Vikings_Summoner
             };
             PieceManager.MaterialReplacer.RegisterGameObjectForShaderSwap(valkyrie_spit.Prefab, PieceManager.MaterialReplacer.ShaderType.UseUnityShader);
 
-            ItemManager.Item sgolem = new("brisaria", "RD_skeleton_hildir_firenova_brisaria", "assets")
+            ItemManager.Item skeleton_hildir_firenova = new("brisaria", "RD_skeleton_hildir_firenova_brisaria", "assets")
             {
                 Configurable = ItemManager.Configurability.Disabled
             };
-            PieceManager.MaterialReplacer.RegisterGameObjectForShaderSwap(sgolem.Prefab, PieceManager.MaterialReplacer.ShaderType.UseUnityShader);
+            PieceManager.MaterialReplacer.RegisterGameObjectForShaderSwap(skeleton_hildir_firenova.Prefab, PieceManager.MaterialReplacer.ShaderType.UseUnityShader);
 
-            ItemManager.Item sgolem_sword = new("brisaria", "RD_skeleton_hildir_sword_brisaria", "assets")
+            ItemManager.Item skeleton_hildir_sword = new("brisaria", "RD_skeleton_hildir_sword_brisaria", "assets")
             {
                 Configurable = ItemManager.Configurability.Disabled
             };
-            PieceManager.MaterialReplacer.RegisterGameObjectForShaderSwap(sgolem_sword.Prefab, PieceManager.MaterialReplacer.ShaderType.UseUnityShader);
+            PieceManager.MaterialReplacer.RegisterGameObjectForShaderSwap(skeleton_hildir_sword.Prefab, PieceManager.MaterialReplacer.ShaderType.UseUnityShader);
 
             ItemManager.Item bjorn_bite = new("brisaria", "unbjorn_bite_plains", "assets")
             {
