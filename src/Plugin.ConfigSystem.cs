@@ -311,8 +311,7 @@ namespace Vikings_Summoner
             {
                 for (int attempt = 0; attempt < 3 && _watcherReady; attempt++)
                 {
-                    while (_watcherReady && System.Diagnostics.Stopwatch.GetTimestamp() - _lastCfgWrite is long elapsedTicks
-                        && (double)elapsedTicks / System.Diagnostics.Stopwatch.Frequency < 0.75)
+                    while (_watcherReady && (double)(System.Diagnostics.Stopwatch.GetTimestamp() - _lastCfgWrite) / System.Diagnostics.Stopwatch.Frequency < 0.75)
                     {
                         yield return null;
                     }

@@ -222,8 +222,7 @@ namespace Vikings_Summoner
             for (int i = 0; i < _summons.Count; i++)
             {
                 ZDO zdo = _summons[i];
-                bool removing = zdo.GetBool("vs_summon_removing", false);
-                if (removing)
+                if (zdo.GetBool("vs_summon_removing", false))
                 {
                     // Summons already being removed are left alone.
                     continue;

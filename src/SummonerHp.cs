@@ -73,8 +73,7 @@ namespace Vikings_Summoner
             else
             {
                 // Preserve missing-HP damage ratio on relevel (e.g., x7 -> x1).
-                float rehydrated = Mathf.Clamp(finalHp * ratio, 0f, finalHp);
-                __instance.SetHealth(rehydrated);
+                __instance.SetHealth(Mathf.Clamp(finalHp * ratio, 0f, finalHp));
             }
         }
     }

@@ -100,8 +100,7 @@ namespace Vikings_Summoner
 
         private static bool TryParse(string prefab, out List<SummonerProgressionEntry> result)
         {
-            var entry = SummonerRegistry.Get(prefab).ProgressionCE;
-            string raw = entry?.Value ?? string.Empty;
+            string raw = SummonerRegistry.Get(prefab).ProgressionCE?.Value ?? string.Empty;
             if (ParsedByPrefab.TryGetValue(prefab, out var cached) &&
                 string.Equals(cached.Raw, raw, StringComparison.Ordinal))
             {
@@ -127,11 +126,11 @@ namespace Vikings_Summoner
                 if (part.Length == 0)
                     return false;
 
-                string[] halves = part.Split(':');
-                if (halves.Length != 3)
+                string[] fields = part.Split(':');
+                if (fields.Length != 3)
                     return false;
 
-                string[] rangeParts = halves[0].Split('-');
+                string[] rangeParts = fields[0].Split('-');
                 if (rangeParts.Length != 2)
                     return false;
 
@@ -139,9 +138,9 @@ namespace Vikings_Summoner
                     return false;
                 if (!int.TryParse(rangeParts[1].Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out var maxSkill))
                     return false;
-                if (!int.TryParse(halves[1].Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out var lvl))
+                if (!int.TryParse(fields[1].Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out var lvl))
                     return false;
-                if (!int.TryParse(halves[2].Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out var maxInstances))
+                if (!int.TryParse(fields[2].Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out var maxInstances))
                     return false;
 
                 if (minSkill < 0 || maxSkill < minSkill || lvl < 1 || maxInstances < 1)

@@ -81,7 +81,7 @@ internal static class SummonerRemoval
         if (ZRoutedRpc.instance == null)
             return;
         ZRoutedRpc.instance.InvokeRoutedRPC(
-            0L,
+            ZRoutedRpc.Everybody,
             RpcUnsummonFx,
             zdo.m_uid,
             zdo.GetPosition(),

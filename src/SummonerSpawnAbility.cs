@@ -280,7 +280,7 @@ namespace Vikings_Summoner;
             for (int i = 0; i < summonPrefabs.Count; i++)
             {
                 GameObject candidatePrefab = summonPrefabs[i];
-                if (!(bool)candidatePrefab) continue;
+                if (!candidatePrefab) continue;
 
                 string candidateSummonPrefab = Utils.GetPrefabName(candidatePrefab.name);
                 if (string.IsNullOrEmpty(candidateSummonPrefab)) continue;
@@ -437,14 +437,14 @@ namespace Vikings_Summoner;
                 case SpawnAbility.TargetType.ClosestEnemy:
                     if (owner == null) return false;
                     var closest = BaseAI.FindClosestEnemy(owner, sa.transform.position, sa.m_maxTargetRange);
-                    if (!(bool)closest) return false;
+                    if (!closest) return false;
                     point = closest.transform.position;
                     return true;
 
                 case SpawnAbility.TargetType.RandomEnemy:
                     if (owner == null) return false;
                     var random = BaseAI.FindRandomEnemy(owner, sa.transform.position, sa.m_maxTargetRange);
-                    if (!(bool)random) return false;
+                    if (!random) return false;
                     point = random.transform.position;
                     return true;
 

@@ -66,7 +66,7 @@ internal static class SummonerSpawnCost
 
     private static bool CanPaySummonHealthCost(ItemDrop.ItemData weapon, Character owner)
     {
-        if (!TryGetSummonDef(weapon, out var def)) return true;
+        if (!TryGetSummonDef(weapon, out _)) return true;
 
         var cost = BuildHealthCost(weapon, owner, 0f);
         if (cost <= 0f) return true;

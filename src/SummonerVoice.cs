@@ -8,15 +8,13 @@ using System.Runtime.CompilerServices;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using Object = System.Object;
-using Random = System.Random;
 
 namespace Vikings_Summoner
 {
         [HarmonyPatch(typeof(Tameable), nameof(Tameable.Interact))]
         internal static class Tameable_Interact_Summon_Patch
         {
-            private static Boolean Prefix(Tameable __instance, Humanoid user, Boolean hold, Boolean alt, ref Boolean __result)
+            private static bool Prefix(Tameable __instance, Humanoid user, bool hold, bool alt, ref bool __result)
             {
                 if (!SummonerMarker.TryGet(__instance, out SummonerMarker marker)) return true;
 
@@ -35,9 +33,9 @@ namespace Vikings_Summoner
         [HarmonyPatch(typeof(Tameable), nameof(Tameable.UseItem))]
         internal static class Tameable_UseItem_Summon_Patch
         {
-            private static Boolean Prefix(Tameable __instance, Humanoid user, ItemDrop.ItemData item, ref Boolean __result)
+            private static bool Prefix(Tameable __instance, Humanoid user, ItemDrop.ItemData item, ref bool __result)
             {
-                if (!SummonerMarker.TryGet(__instance, out SummonerMarker marker)) return true;
+                if (!SummonerMarker.TryGet(__instance, out _)) return true;
 
                 __result = false;
                 return false;
@@ -47,7 +45,7 @@ namespace Vikings_Summoner
         [HarmonyPatch(typeof(Tameable), nameof(Tameable.GetHoverText))]
         internal static class Tameable_GetHoverText_Summon_Patch
         {
-            private static Boolean Prefix(Tameable __instance, ref String __result)
+            private static bool Prefix(Tameable __instance, ref string __result)
             {
                 if (!SummonerMarker.TryGet(__instance, out SummonerMarker marker)) return true;
 
@@ -95,14 +93,14 @@ namespace Vikings_Summoner
                     : rule.PortugueseBrazilianPrefabName;
             }
 
-            internal static Boolean TryGetMobPrefabName(BaseAI ai, out String mobPrefabName)
+            internal static bool TryGetMobPrefabName(BaseAI ai, out string mobPrefabName)
             {
-                mobPrefabName = String.Empty;
+                mobPrefabName = string.Empty;
                 if (!ai) return false;
                 return SummonerLookup.TryGetPrefabNameFromZdo(ai, out mobPrefabName);
             }
 
-            internal static Boolean Rebind(BaseAI ai, Single interval, Single chance)
+            internal static bool Rebind(BaseAI ai, float interval, float chance)
             {
                 if (!ai) return false;
 
@@ -120,10 +118,10 @@ namespace Vikings_Summoner
             private static void AddIdleVoiceRule(string mobPrefabName, string originalPrefabName,
                 string englishPrefabName, string portugueseBrazilianPrefabName)
             {
-                if (String.IsNullOrWhiteSpace(mobPrefabName)) return;
-                if (String.IsNullOrWhiteSpace(originalPrefabName)) return;
-                if (String.IsNullOrWhiteSpace(englishPrefabName)) return;
-                if (String.IsNullOrWhiteSpace(portugueseBrazilianPrefabName)) return;
+                if (string.IsNullOrWhiteSpace(mobPrefabName)) return;
+                if (string.IsNullOrWhiteSpace(originalPrefabName)) return;
+                if (string.IsNullOrWhiteSpace(englishPrefabName)) return;
+                if (string.IsNullOrWhiteSpace(portugueseBrazilianPrefabName)) return;
                 if (IdleVoiceRulesByMob.ContainsKey(mobPrefabName)) return;
 
                 IdleVoiceRulesByMob.Add(mobPrefabName,
@@ -164,8 +162,8 @@ namespace Vikings_Summoner
                     GameObject effectPrefab = effect.m_prefab;
                     if (effectPrefab)
                     {
-                        string effectName = effectPrefab.name ?? String.Empty;
-                        if (String.Equals(effectName, rule.OriginalPrefabName, StringComparison.Ordinal))
+                        string effectName = effectPrefab.name ?? string.Empty;
+                        if (string.Equals(effectName, rule.OriginalPrefabName, StringComparison.Ordinal))
                         {
                             effect.m_prefab = replacementPrefab;
                             changed = true;
@@ -178,7 +176,6 @@ namespace Vikings_Summoner
                 if (!changed) return;
 
                 idleSound.m_effectPrefabs = updatedEffects;
-                __instance.m_idleSound = idleSound;
             }
         }
 }

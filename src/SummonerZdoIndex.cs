@@ -10,7 +10,7 @@ namespace Vikings_Summoner
             private static readonly Dictionary<ZDOID, ZDO> Summons = new Dictionary<ZDOID, ZDO>();
             private static readonly List<ZDOID> StaleBuffer = new List<ZDOID>();
 
-            internal static void TryAdd(ZDO zdo, Int32 prefabHash)
+            internal static void TryAdd(ZDO zdo, int prefabHash)
             {
                 if (zdo == null) return;
                 if (!SummonerZdoScan.IsSummonPrefab(prefabHash)) return;
@@ -56,7 +56,7 @@ namespace Vikings_Summoner
                     result.Add(zdo);
                 }
 
-                for (Int32 i = 0; i < StaleBuffer.Count; i++) Summons.Remove(StaleBuffer[i]);
+                for (int i = 0; i < StaleBuffer.Count; i++) Summons.Remove(StaleBuffer[i]);
                 StaleBuffer.Clear();
             }
     }

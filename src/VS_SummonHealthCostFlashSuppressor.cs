@@ -69,8 +69,7 @@ namespace Vikings_Summoner
                 return false;
             }
 
-            SummonerRegistry.SummonDef def;
-            return SummonerRegistry.TryGetByTotemPrefab(prefab, out def)
+            return SummonerRegistry.TryGetByTotemPrefab(prefab, out _)
                 || prefab.StartsWith("RD_inv_staff", StringComparison.Ordinal)
                 || prefab.StartsWith("RD_totem_inv", StringComparison.Ordinal);
         }

@@ -13,26 +13,26 @@ namespace Vikings_Summoner
             int i = 0, n = text.Length;
             while (i < n)
             {
-                int s = i;
-                int e = i;
+                int lineStart = i;
+                int lineEnd = i;
                 // Scan [i, lineEnd) to the next \n or \r.
-                while (e < n && text[e] != '\n' && text[e] != '\r') e++;
+                while (lineEnd < n && text[lineEnd] != '\n' && text[lineEnd] != '\r') lineEnd++;
 
                 // Find first non-whitespace inside this segment for the Follows check.
-                int fs = s;
-                while (fs < e && (text[fs] == ' ' || text[fs] == '\t')) fs++;
-                bool skip = StartsWithIgnoreCase(text, fs, e - fs, "Follows")
-                         || StartsWithIgnoreCase(text, fs, e - fs, "$hud_tame_followers");
+                int fs = lineStart;
+                while (fs < lineEnd && (text[fs] == ' ' || text[fs] == '\t')) fs++;
+                bool skip = StartsWithIgnoreCase(text, fs, lineEnd - fs, "Follows")
+                         || StartsWithIgnoreCase(text, fs, lineEnd - fs, "$hud_tame_followers");
 
                 if (!skip)
                 {
                     if (!first) sb.Append('\n');
-                    sb.Append(text, s, e - s);
+                    sb.Append(text, lineStart, lineEnd - lineStart);
                     first = false;
                 }
 
                 // Advance past the line break, treating \r\n as a single break.
-                int j = e;
+                int j = lineEnd;
                 if (j < n && text[j] == '\r') j++;
                 if (j < n && text[j] == '\n') j++;
                 i = j;
